@@ -77,7 +77,7 @@ public class GameManager : MonoBehaviour
         yield return new WaitForSeconds(1);
 
         // Elapsed time counts from ShowPanel, so restart and next level reset it.
-        endPanel.yongShiText.text = LocalizationManager.GetGameString(enStringEnum.GuoGuanYongShi) +
+        endPanel.yongShiText.text = LocalizationManager.GetGameString(enStringEnum.UseTime) +
             CommonDefine.TimeToString(Time.time - gamePanel.startTime);
 
         endPanel.gameObject.SetActive(true);

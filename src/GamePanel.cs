@@ -63,12 +63,12 @@ public class GamePanel : MonoBehaviour
         gameEndBk.SetActive(false);        
 
         this.currentGameLevel = currentGameLevel;
-        currentLevelText.text = LocalizationManager.GetGameString(enStringEnum.GuanKaTitle).Replace("&", currentGameLevel.ToString());
+        currentLevelText.text = LocalizationManager.GetGameString(enStringEnum.GameTitle).Replace("&", currentGameLevel.ToString());
 
         caoZuoList.Clear();        
 
         isTiShi = false;
-        tiShiText.text = LocalizationManager.GetGameString(enStringEnum.TiShiTitleText);
+        tiShiText.text = LocalizationManager.GetGameString(enStringEnum.Prompt);
         RefreshTiShiTextColor();
 
         startTime = Time.time;
@@ -229,7 +229,7 @@ public class GamePanel : MonoBehaviour
         if (isTiShi)
         {
             isTiShi = false;
-            tiShiText.text = LocalizationManager.GetGameString(enStringEnum.TiShiTitleText);
+            tiShiText.text = LocalizationManager.GetGameString(enStringEnum.Prompt);
             ShowZhiDao();
             return;
         }
@@ -472,7 +472,7 @@ public class GamePanel : MonoBehaviour
             // zhiDaoIndex / 2 equal to the move count means the hint has finished.
             if ((zhiDaoIndex / 2) == gameLevelData.caoZuoList.Count)
             {
-                tiShiText.text = LocalizationManager.GetGameString(enStringEnum.TiShiTitleText);
+                tiShiText.text = LocalizationManager.GetGameString(enStringEnum.Prompt);
             }
             else
             {
@@ -547,12 +547,12 @@ public class GamePanel : MonoBehaviour
 
     public void DoNoUserReward()
     {
-        GameManager.gameManagerInsta.ShowPromptText(LocalizationManager.GetGameString(enStringEnum.NoUserRewardText), true);
+        GameManager.gameManagerInsta.ShowPromptText(LocalizationManager.GetGameString(enStringEnum.PromptFaile), true);
     }
 
     public void DoNoRewardVedioAd()
     {
-        GameManager.gameManagerInsta.ShowPromptText(LocalizationManager.GetGameString(enStringEnum.NoRewardVedioAdText), true);
+        GameManager.gameManagerInsta.ShowPromptText(LocalizationManager.GetGameString(enStringEnum.PlayNoVideoPrompt), true);
     }
 
     public void OnQuXiaoTiShiClick()
