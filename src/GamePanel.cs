@@ -402,7 +402,7 @@ public class GamePanel : MonoBehaviour
         }
 
         CommonDefine.WriteFile(kuaiNumberString + "\r\n" + caoZuoString,
-            "F:/01-SVN/28-XZDD/01-XZDDCodes/Assets/Resources/GameLevelDatas/" + currentGameLevel + ".txt");
+            Application.dataPath + "/Resources/GameLevelDatas/" + currentGameLevel + ".txt");
     }
 
     public void OnHomeButtonClick()
@@ -476,7 +476,7 @@ public class GamePanel : MonoBehaviour
             }
             else
             {
-                tiShiText.text = (zhiDaoIndex + 1) + "/" + gameLevelData.caoZuoList.Count + "\r\n点击停止";
+                tiShiText.text = (zhiDaoIndex / 2 + 1) + "/" + gameLevelData.caoZuoList.Count + "\r\n点击停止";
             }
         }
         else if(currentGameLevel > xinShouZhiDaoGuanKa || CommonDefine.GetIsZhiDao())
