@@ -292,6 +292,21 @@ public class YouXiTests
     }
 
     [Fact]
+    public void Recommended_ShowsAGameFromTheServer_OpensItsAndroidAddress()
+    {
+        string screen = Kai(lang: "zh_CN.UTF-8");
+        string[] game = File.ReadAllLines(Path.Combine(srcPath, "..", "stubs", "recommend", "TuiJian", "yfxc.txt"))
+            .Select(line => line.Split(',')).Single(item => screen.Contains(item[0] + "已上线 / <点击下载>"));
+        byte[] png = File.ReadAllBytes(Path.Combine(srcPath, "..", "stubs", "recommend", "TuiJian", game[1]));
+        Assert.Contains("<Icon " + png[19] + "x" + png[23] + ">", screen);
+
+        screen = Tap("Recommended");
+        Assert.Contains("OpenURL " + game[3], log.ToString());
+        Assert.Contains("Umeng.Event(999)", log.ToString());
+        Assert.DoesNotContain("已上线", screen);
+    }
+
+    [Fact]
     public void LocalizedTexts_ChineseOnEverySystemLanguage()
     {
         foreach (string lang in new[] { "zh_TW.UTF-8", "fr_FR.UTF-8" })
