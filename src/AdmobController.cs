@@ -123,6 +123,7 @@ public class AdmobController {
 
 	public void HandlerOnInterstitialAdClosed(object sender, EventArgs args) {
 		Debug.Log("-----------------HandlerOnInterstitialAdClosed");
+		interstitialAd.Destroy();
 		LoadinterstitialAd();
 	}
 

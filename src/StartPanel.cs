@@ -58,7 +58,7 @@ public class StartPanel : MonoBehaviour {
             levelItemList.Add(levelItem);
         }
 
-        float gridChildCount = grid.transform.childCount;
+        int gridChildCount = grid.transform.childCount;
         int gridConstraintCount = 4;
         float scrollHeight = (gridChildCount + gridConstraintCount - 1) / gridConstraintCount * grid.cellSize.y + 3;
         scrollHeight += ((gridChildCount + gridConstraintCount - 1) / gridConstraintCount - 1) * grid.spacing.y;

@@ -43,7 +43,7 @@ public class TuiJianGame : MonoBehaviour {
     }
 
     IEnumerator LoadTuiJian() {
-        WWW www = new WWW("http://recommend.example:8080/TuiJian/yfxc.txt");
+        WWW www = new WWW("https://recommend.example:8080/TuiJian/yfxc.txt");
 
         yield return www;
 
@@ -62,7 +62,8 @@ public class TuiJianGame : MonoBehaviour {
 
                 tuiJianData.appstoreUrl = infoArr[2];
                 tuiJianData.androidUrl = infoArr[3];
-                www = new WWW("http://recommend.example:8080/TuiJian/" + gameIconUrl);
+                www.Dispose();
+                www = new WWW("https://recommend.example:8080/TuiJian/" + gameIconUrl);
                 yield return www;
 
                 if (www.error == null) {
@@ -73,6 +74,7 @@ public class TuiJianGame : MonoBehaviour {
             }
             ShowTuiJianGame();
         }
+        www.Dispose();
     }
 
     /// <summary>

@@ -65,6 +65,12 @@ namespace GoogleMobileAds.Api
             return false;
         }
 
+        public void Destroy()
+        {
+            OnAdLoaded = OnAdOpening = OnAdClosed = null;
+            OnAdFailedToLoad = null;
+        }
+
         public void Show()
         {
         }

@@ -660,7 +660,7 @@ namespace UnityEngine
     /// <summary>
     /// A real HTTP GET, made when it is created, so yielding it has nothing left to wait for.
     /// </summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
         byte[] bytes;
@@ -696,6 +696,11 @@ namespace UnityEngine
             width = BinaryPrimitives.ReadInt32BigEndian(bytes.AsSpan(16)),
             height = BinaryPrimitives.ReadInt32BigEndian(bytes.AsSpan(20))
         };
+
+        public void Dispose()
+        {
+            bytes = null;
+        }
     }
 
     public class AudioClip : Object
