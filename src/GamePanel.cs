@@ -275,8 +275,7 @@ public class GamePanel : MonoBehaviour
     public void OnShengChengGuanKaButtonClick()
     {
         GameManager.gameManagerInsta.soundManager.PlayButtonAudio();
-        int maxLevel = 200;
-        for (int level = 1; level <= maxLevel; level++)
+        for (int level = 1; level <= CommonDefine.sumLevel; level++)
         {
             TextAsset textAsset = Resources.Load("GameLevelDatas/" + level.ToString()) as TextAsset;
             if (textAsset == null)
@@ -363,7 +362,7 @@ public class GamePanel : MonoBehaviour
                 ShowPanel(0);
             }
         }
-        GameManager.gameManagerInsta.ShowPromptText("成功生成" + maxLevel + "关", false);
+        GameManager.gameManagerInsta.ShowPromptText("成功生成" + CommonDefine.sumLevel + "关", false);
     }
 
 

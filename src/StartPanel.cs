@@ -52,7 +52,7 @@ public class StartPanel : MonoBehaviour {
         levelItemList.Clear();
 
         //创建关卡
-        for (int i = 1; i <= 200; i++) {
+        for (int i = 1; i <= CommonDefine.sumLevel; i++) {
             PreLevelItem levelItem = Instantiate(preLevelItem, grid.transform).GetComponent<PreLevelItem>();
             levelItem.SetLevelData(i);
             levelItemList.Add(levelItem);
@@ -68,7 +68,7 @@ public class StartPanel : MonoBehaviour {
                          
         //设置通过关卡数量显示
 
-        passLevlText.text = CommonDefine.passLevelList.Count + "/" + 200;
+        passLevlText.text = CommonDefine.passLevelList.Count + "/" + CommonDefine.sumLevel;
         int passMaxLevel = 0;
         foreach (int level in CommonDefine.passLevelList) {
             if (level > passMaxLevel) {
