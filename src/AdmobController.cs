@@ -10,10 +10,10 @@ public class AdmobController {
 	private InterstitialAd interstitialAd;
 	private RewardBasedVideoAd rewardBasedVideoAd;
 	private BannerView bannerView;
-	private bool isVedioFinish;
+	private bool isVideoFinish;
 	private AdCallBack doUserReward;
 	private AdCallBack doNoUserReward;
-	private AdCallBack doNoRewardVedioAd;
+	private AdCallBack doNoRewardVideoAd;
 
 	public static AdmobController GetAdController() {
 		return admobControllerInsta;
@@ -30,7 +30,7 @@ public class AdmobController {
 	/// <summary>
 	/// 初始化插屏广告
 	/// </summary>
-	private void LoadinterstitialAd() {
+	private void LoadInterstitialAd() {
 		interstitialAd = new InterstitialAd(adUnitIds[enAdType.Interstitial]);
 		interstitialAd.OnAdFailedToLoad += HandlerOnInterstitialAdFailedToLoad;
 		interstitialAd.OnAdOpening += HandlerOnInterstitialAdOpening;
@@ -58,7 +58,7 @@ public class AdmobController {
 				LoadBannerAd();
 				break;
 			case enAdType.Interstitial:
-				LoadinterstitialAd();
+				LoadInterstitialAd();
 				break;
 			case enAdType.Rewarded:
 				rewardBasedVideoAd = RewardBasedVideoAd.Instance;
@@ -90,15 +90,15 @@ public class AdmobController {
 	/// <summary>
 	/// 显示奖励广告
 	/// </summary>
-	public void ShowRewardBasedVideoAd(AdCallBack doUserReward, AdCallBack doNoUserReward, AdCallBack doNoRewardVedioAd) {
+	public void ShowRewardBasedVideoAd(AdCallBack doUserReward, AdCallBack doNoUserReward, AdCallBack doNoRewardVideoAd) {
 		this.doUserReward = doUserReward;
 		this.doNoUserReward = doNoUserReward;
-		this.doNoRewardVedioAd = doNoRewardVedioAd;
+		this.doNoRewardVideoAd = doNoRewardVideoAd;
 		if (rewardBasedVideoAd.IsLoaded()) {
 			rewardBasedVideoAd.Show();
 		} else {
 			Debug.Log("没有可显示的广告");
-			doNoRewardVedioAd?.Invoke();
+			doNoRewardVideoAd?.Invoke();
 			LoadRewardBasedVideoAd();
 		}
 	}
@@ -124,7 +124,7 @@ public class AdmobController {
 	public void HandlerOnInterstitialAdClosed(object sender, EventArgs args) {
 		Debug.Log("-----------------HandlerOnInterstitialAdClosed");
 		interstitialAd.Destroy();
-		LoadinterstitialAd();
+		LoadInterstitialAd();
 	}
 
 
@@ -143,13 +143,13 @@ public class AdmobController {
 
 	public void HandlerOnRewardBasedVideoAdStarted(object sender, EventArgs args) {
 		Time.timeScale = 0;
-		isVedioFinish = false;
+		isVideoFinish = false;
 		Debug.Log("-----------------HandlerOnRewardBasedVideoAdStarted");
 	}
 
 	public void HandlerOnRewardBasedVideoAdClosed(object sender, EventArgs args) {
 		Time.timeScale = 1;
-		if (!isVedioFinish) {
+		if (!isVideoFinish) {
 			doNoUserReward?.Invoke();
 		}
 		Debug.Log("-----------------HandlerOnRewardBasedVideoAdClosed");
@@ -158,7 +158,7 @@ public class AdmobController {
 
 	public void HandlerOnRewardBasedVideoAdRewarded(object sender, Reward args) {
 		Debug.Log("-----------------HandlerOnRewardBasedVideoAdRewarded: " + args.Type);
-		isVedioFinish = true;
+		isVideoFinish = true;
 		doUserReward?.Invoke();
 	}
 

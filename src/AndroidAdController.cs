@@ -13,7 +13,7 @@ public class AndroidAdController : MonoBehaviour {
     private static AndroidAdController csjAdControllerInsta;
     public AdCallBack doUserReward;
     public AdCallBack doNoUserReward;
-    public AdCallBack doNoRewardVedioAd;
+    public AdCallBack doNoRewardVideoAd;
     static AndroidJavaClass mJc;
     static AndroidJavaObject mJo;
 
@@ -66,10 +66,10 @@ public class AndroidAdController : MonoBehaviour {
     }
 
     //奖励广 显示
-    public void ShowRewardVideoAd(AdCallBack doUserReward, AdCallBack doNoUserReward, AdCallBack doNoRewardVedioAd) {
+    public void ShowRewardVideoAd(AdCallBack doUserReward, AdCallBack doNoUserReward, AdCallBack doNoRewardVideoAd) {
         this.doUserReward = doUserReward;
         this.doNoUserReward = doNoUserReward;
-        this.doNoRewardVedioAd = doNoRewardVedioAd;
+        this.doNoRewardVideoAd = doNoRewardVideoAd;
         mJo.Call("ShowRewardVideoAd");
     }
 
@@ -98,7 +98,7 @@ public class AndroidAdController : MonoBehaviour {
     }
 
     public void DoNoRewardVideoAd() {
-        doNoRewardVedioAd?.Invoke();
+        doNoRewardVideoAd?.Invoke();
     }
 
 }

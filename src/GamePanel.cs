@@ -28,7 +28,7 @@ public class GamePanel : MonoBehaviour
     public List<PreKuaiItem> kuaiItemList = new List<PreKuaiItem>();
     [HideInInspector]
     public List<CaoZuoData> caoZuoList = new List<CaoZuoData>();
-    private List<PreGongYueShuItem> gongYuShuList = new List<PreGongYueShuItem>();
+    private List<PreGongYueShuItem> gongYueShuList = new List<PreGongYueShuItem>();
     [HideInInspector]
     public int currentGameLevel;
     [HideInInspector]
@@ -81,7 +81,7 @@ public class GamePanel : MonoBehaviour
         kuaiItemList.Clear();
 
         //清除公约数
-        foreach (var item in gongYuShuList)
+        foreach (var item in gongYueShuList)
         {
             // Number popups may already have destroyed themselves, so destroyed entries are
             // skipped.
@@ -90,7 +90,7 @@ public class GamePanel : MonoBehaviour
                 Destroy(item.gameObject);
             }            
         }
-        gongYuShuList.Clear();
+        gongYueShuList.Clear();
 
         //创建块
         gameLevelData = ReadGameLevelData(currentGameLevel);
@@ -205,7 +205,7 @@ public class GamePanel : MonoBehaviour
             PreGongYueShuItem gongYueShuItem = Instantiate(preGongYueShuItem, transform).GetComponent<PreGongYueShuItem>();
             gongYueShuItem.transform.position = item.transform.position;
             gongYueShuItem.ShowGongYueShu(gongYueShu);
-            gongYuShuList.Add(gongYueShuItem);
+            gongYueShuList.Add(gongYueShuItem);
         }
 
         // The level is won only when all 36 tiles are 1.
@@ -532,7 +532,7 @@ public class GamePanel : MonoBehaviour
     {
         OnQuXiaoTiShiClick();
         AdController.adControllerInsta.ShowRewardBasedVideoAd(new AdCallBack(DoUserReward),
-            new AdCallBack(DoNoUserReward), new AdCallBack(DoNoRewardVedioAd));
+            new AdCallBack(DoNoUserReward), new AdCallBack(DoNoRewardVideoAd));
     }
 
     /// <summary>
@@ -549,7 +549,7 @@ public class GamePanel : MonoBehaviour
         GameManager.gameManagerInsta.ShowPromptText(LocalizationManager.GetGameString(enStringEnum.PromptFaile), true);
     }
 
-    public void DoNoRewardVedioAd()
+    public void DoNoRewardVideoAd()
     {
         GameManager.gameManagerInsta.ShowPromptText(LocalizationManager.GetGameString(enStringEnum.PlayNoVideoPrompt), true);
     }

@@ -19,9 +19,9 @@ public class PreGongYueShuItem : MonoBehaviour {
     public void ShowGongYueShu(int gongYueShu) {
         numberText.text = "÷" + gongYueShu;
         numberText.color = Color.green;
-        StartCoroutine(ShowPromptTextIe());
+        StartCoroutine(ShowGongYueShuIe());
     }
-    IEnumerator ShowPromptTextIe() {
+    IEnumerator ShowGongYueShuIe() {
         Vector3 targetPosition = numberText.transform.localPosition + new Vector3(0, 100f, 0);
         float moveSpeed = 100f;
         while (numberText.transform.localPosition != targetPosition) {
